@@ -1,0 +1,52 @@
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Drives the game as the host does: the scene the host builds, input, frames, what is on screen.</summary>
+static class Play
+{
+	public static void Launch(string server = "http://127.0.0.1:9", bool inApp = false, int seed = 1)
+	{
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		Scene.serverBase = server;
+		Scene.shopInApp = inApp;
+		EngineHost.frameTime = 0.02f;
+		EngineHost.Reset(1280, 720, seed, null);
+		EngineHost.LoadScene(Scene.Build);
+	}
+
+	/// <summary>Launches and waits through the intro flight into the main menu.</summary>
+	public static MainMenu Menu(string server = "http://127.0.0.1:9", bool inApp = false)
+	{
+		Launch(server, inApp);
+		Wait(7);
+		return Find<MainMenu>();
+	}
+
+	public static void Wait(float seconds) { EngineHost.Run(seconds); }
+
+	public static T Find<T>() where T : Component
+	{
+		return EngineHost.Objects.Select(o => o.GetComponent<T>()).FirstOrDefault(c => c);
+	}
+
+	public static bool Shows(string text) { return EngineHost.Drawn.Any(r => r.text == text); }
+
+	public static GuiRecord Control(string text, int index = 0)
+	{
+		return EngineHost.Drawn.Where(r => r.text == text).ElementAt(index);
+	}
+
+	/// <summary>Clicks the middle of a drawn control, then lets the menu settle.</summary>
+	public static void Click(string text, int index = 0, float settle = 1)
+	{
+		Rect r = Control(text, index).rect;
+		EngineHost.Click(r.x + r.width / 2, r.y + r.height / 2);
+		Wait(settle);
+	}
+
+	public static int Pref(string key) { return PlayerPrefs.GetInt(key, 0); }
+}
