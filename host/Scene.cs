@@ -166,7 +166,8 @@ public static class Scene
 	{
 		GameObject ship = Prefab(name, "Player", 0, 0.6f);
 		ship.AddComponent<AudioSource>();
-		ship.AddComponent<Animation>();
+		AnimationClip start = ship.AddComponent<Animation>().clip = new AnimationClip("shipStart", 1.5f);
+		start.SetCurve(string.Empty, typeof(PlayerController), "startMovement", 0);
 		PlayerController player = ship.AddComponent<PlayerController>();
 		player.maneuverSpeed = speed;
 		player.tilt = 4;

@@ -74,10 +74,39 @@ namespace UnityEngine
 		public void Stop() { isPlaying = false; }
 	}
 
+	/// <summary>Plays its clip for the clip's length, then leaves the animated script fields at their end values.</summary>
 	public class Animation : Behaviour
 	{
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
+		public AnimationClip clip;
+		internal float end;
+		internal static List<Animation> playing = new List<Animation>();
+		public bool isPlaying { get { return playing.Contains(this); } }
+		public void Play() { end = Time.time + clip.length; playing.Add(this); }
+
+		internal static void Advance()
+		{
+			foreach (Animation a in playing.ToList())
+			{
+				if (a.destroyed) { playing.Remove(a); continue; }
+				if (Time.time < a.end) continue;
+				playing.Remove(a);
+				foreach (var key in a.clip.ends)
+				{
+					Component c = a.gameObject.GetComponent(key.type);
+					var field = key.type.GetField(key.field);
+					field.SetValue(c, field.FieldType == typeof(bool) ? (object)(key.value != 0) : key.value);
+				}
+			}
+		}
+	}
+
+	public class AnimationClip : Object
+	{
+		public float length;
+		internal List<(System.Type type, string field, float value)> ends = new List<(System.Type, string, float)>();
+		public AnimationClip(string name, float length) { this.name = name; this.length = length; }
+		/// <summary>A curve on a script field, reduced to the value it ends at.</summary>
+		public void SetCurve(string relativePath, System.Type type, string propertyName, float endValue) { ends.Add((type, propertyName, endValue)); }
 	}
 
 	public class ParticleSystem : Component

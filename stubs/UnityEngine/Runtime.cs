@@ -159,6 +159,7 @@ namespace UnityEngine
 			Engine.invokes.Clear();
 			Engine.coroutines.Clear();
 			Engine.destroyQueue.Clear();
+			Animation.playing.Clear();
 			Time.time = 0;
 			Time.timeScale = 1;
 			frameCount = 0;
