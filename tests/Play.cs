@@ -50,3 +50,14 @@ static class Play
 
 	public static int Pref(string key) { return PlayerPrefs.GetInt(key, 0); }
 }
+
+/// <summary>The server stand-in on a free port of this machine, for one test.</summary>
+static class Server
+{
+	static int next = 18700;
+
+	public static GameServer Start()
+	{
+		return new GameServer(System.Threading.Interlocked.Increment(ref next));
+	}
+}
