@@ -60,4 +60,91 @@ public class OnlineTests
 			Assert.True(Play.Shows("Login succeeded."));
 		}
 	}
+
+	[Fact]
+	public void AutoLoginAtStartLogsInWithTheStoredAccount()
+	{
+		using (GameServer server = Server.Start())
+		{
+			Play.Menu(server.baseUrl);
+			CreateAccount("pilot", "secret", "Ace");
+			string prefs = System.IO.Path.GetTempFileName();
+			EngineHost.prefsFile = prefs;
+			PlayerPrefs.SetInt("PlayerAutoLogin", 1);
+			PlayerPrefs.SetString("PlayerLogin", "pilot");
+			PlayerPrefs.SetString("PlayerPassword", "secret");
+			Play.Launch(server.baseUrl, prefs: prefs);
+			Play.Wait(7);
+			Assert.True(Play.Find<Variables>().playerLoggedIn);
+			Assert.True(Play.Shows("texNetwork"));
+		}
+	}
+
+	[Fact]
+	public void FlightIsReportedAndListedInTheHallOfFame()
+	{
+		using (GameServer server = Server.Start())
+		{
+			Play.Menu(server.baseUrl);
+			CreateAccount("pilot", "secret", "Ace");
+			Flight.Start().AddScore(700);
+			Flight.Escape();
+			Assert.Contains(server.games, g => g.Contains("Score=700") && g.Contains("Login=pilot"));
+			Assert.Equal(1, server.newPlayers);
+
+			Play.Click("texHeros");
+			Assert.True(Play.Shows("Ace"));
+			Assert.True(Play.Shows("700"));
+		}
+	}
+
+	[Fact]
+	public void OnlineGameOverImageIsShownWhenTheRatePicksIt()
+	{
+		using (GameServer server = Server.Start())
+		{
+			server.imageRate = 0;
+			Play.Menu(server.baseUrl);
+			Play.Click("texStatistik");
+			Assert.True(Play.Shows(server.baseUrl + "/imagefile"));
+		}
+	}
+
+	[Fact]
+	public void NetworkErrorIsShownWhenTheServerIsDown()
+	{
+		Play.Menu("http://127.0.0.1:9");
+		Play.Click("texHeros");
+		Assert.True(Play.Shows("Network Error, please check your network connection."));
+	}
+
+	static string OrderId() { return string.Concat(EngineHost.Drawn.Where(d => d.kind == "Label" && d.text.Length == 4 && d.text.All(char.IsLetterOrDigit)).Select(d => d.text)); }
+
+	[Theory]
+	[InlineData("2 €", 1, "Energy package small")]
+	[InlineData("5 €", 1, "FX 2000")]
+	[InlineData("2 €", 0, "Gold Edition")]
+	public void WebOrderIsDeliveredOnceThePaymentArrived(string price, int index, string product)
+	{
+		using (GameServer server = Server.Start())
+		{
+			Play.Menu(server.baseUrl);
+			Play.Click("texShop");
+			Play.Click(price, index);
+			string orderId = OrderId();
+			Assert.Equal(8, orderId.Length);
+			Play.Click("Pay");
+			Assert.Contains(server.baseUrl + "/pay?OrderId=" + orderId, EngineHost.openedUrls);
+			Play.Click("Confirm");
+			Assert.True(Play.Shows("The payment process for this order ID has not been finished!"));
+
+			server.MarkPaidForTest(orderId);
+			Play.Click("Confirm");
+			Assert.True(Play.Shows("Your purchase has completed successfully."));
+			Assert.True(Play.Shows(product));
+			if (product == "Energy package small") Assert.Equal(20000, Play.Pref("EnergyStore"));
+			if (product == "FX 2000") Assert.Equal(2, Play.Pref("ShipType"));
+			if (product == "Gold Edition") Assert.True(Play.Find<Variables>().goldEdition);
+		}
+	}
 }

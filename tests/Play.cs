@@ -8,13 +8,13 @@ using Xunit;
 /// <summary>Drives the game as the host does: the scene the host builds, input, frames, what is on screen.</summary>
 static class Play
 {
-	public static void Launch(string server = "http://127.0.0.1:9", bool inApp = false, int seed = 1)
+	public static void Launch(string server = "http://127.0.0.1:9", bool inApp = false, int seed = 1, string prefs = null)
 	{
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Scene.serverBase = server;
 		Scene.shopInApp = inApp;
 		EngineHost.frameTime = 0.02f;
-		EngineHost.Reset(1280, 720, seed, null);
+		EngineHost.Reset(1280, 720, seed, prefs);
 		EngineHost.LoadScene(Scene.Build);
 	}
 
@@ -59,5 +59,22 @@ static class Server
 	public static GameServer Start()
 	{
 		return new GameServer(System.Threading.Interlocked.Increment(ref next));
+	}
+}
+
+static class Flight
+{
+	/// <summary>Play from the menu: the level is loaded again and a flight starts.</summary>
+	public static GameController Start()
+	{
+		Play.Click("texPlay", 0, 2);
+		return Play.Find<GameController>();
+	}
+
+	/// <summary>Escape leaves the flight for the menu at once.</summary>
+	public static void Escape()
+	{
+		EngineHost.Hold("escape", 0.1f);
+		Play.Wait(1);
 	}
 }
