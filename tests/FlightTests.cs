@@ -105,4 +105,115 @@ public class FlightTests
 		Assert.Equal(1, Time.timeScale);
 		Assert.Equal("", game.gameOverText.text);
 	}
+
+	[Fact]
+	public void FreighterEndsTheFlightAndTheRestartIsPaidWithDoublingCost()
+	{
+		GameController game = Fly();
+		game.AddEnergy(150);
+		Spawn("freighterLeft", 0, 6);
+		Play.Wait(3);
+		Assert.Equal(2, game.gameOver);
+		Assert.Equal("Restart for 100", game.restartText.text);
+		EngineHost.Hold("r", 0.1f);
+		Play.Wait(3);
+		Assert.Equal(0, game.gameOver);
+		Assert.True(Ship().activeSelf);
+		Assert.Equal(-100, Play.Pref("EnergyStore"));
+
+		Spawn("freighterLeft", 0, 6);
+		Play.Wait(3);
+		Assert.Equal(3, game.gameOver);
+		Assert.True(string.IsNullOrEmpty(game.restartText.text));
+		Play.Wait(10);
+		Assert.True(Play.Shows("Game Over"));
+		Assert.Equal(50, Play.Pref("EnergyStore"));
+	}
+
+	[Fact]
+	public void EscapeLeavesTheFlightForTheMenu()
+	{
+		Fly();
+		Flight.Escape();
+		Assert.NotNull(Play.Find<MainMenu>());
+		Assert.True(Play.Shows("Game Over"));
+	}
+
+	[Fact]
+	public void TutorialRepeatsAFailedStepAndAdvancesOnItsTask()
+	{
+		Play.Menu();
+		Play.Click("Tutorial", 0, 2);
+		GameController game = Play.Find<GameController>();
+		Assert.Equal("Tutorial", game.gameOverText.text);
+		Play.Wait(4);
+		Assert.True(Play.Shows(System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Texts", "TutorialTouch.txt"))));
+		Play.Wait(10);
+		Assert.True(Play.Shows("Task: destroy 4 asteroids.\n"));
+		Play.Wait(11);
+		Assert.True(Play.Shows("Task: destroy 4 asteroids.\n"));
+		for (int i = 0; i < 4; i++) game.TargetDestroyed(10, "Asteroid");
+		Play.Wait(11);
+		Assert.True(Play.Shows("Task: collect 3 blue energies.\n"));
+	}
+
+	[Fact]
+	public void DamageColoursTheHudAndSwaysTheCamera()
+	{
+		GameController game = Fly();
+		game.AddSchaden(0.2f);
+		Assert.Equal("20", game.damageText.text);
+		Assert.Equal(1, game.damageText.color.g);
+		Assert.False(game.damageText.audio.isPlaying);
+		game.AddSchaden(0.2f);
+		Assert.Equal(new Color(1, 1, 0.25f, 1), game.damageText.color);
+		Assert.True(game.damageText.audio.isPlaying);
+		game.AddSchaden(0.3f);
+		Assert.Equal(new Color(1, 0.25f, 0.25f, 1), game.damageSymbol.color);
+		Play.Wait(5);
+		Assert.NotEqual(0, game.cameraRotation);
+		Assert.Equal(game.cameraRotation, game.gameCamera.transform.rotation.eulerAngles.z - (game.cameraRotation < 0 ? 360 : 0), 1);
+	}
+
+	[Fact]
+	public void SlowFramesLowerTheAutomaticDetailLevelOnce()
+	{
+		Play.Menu();
+		PlayerPrefs.SetInt("DetailsLevel", 3);
+		PlayerPrefs.SetInt("DetailsLevelAuto", 2);
+		Flight.Start();
+		EngineHost.frameTime = 0.1f;
+		Play.Wait(30);
+		Assert.Equal(1, Play.Pref("DetailsLevelAuto"));
+		Play.Wait(30);
+		Assert.Equal(1, Play.Pref("DetailsLevelAuto"));
+	}
+
+	[Fact]
+	public void PublicCallsOfTheGameShowOnTheHud()
+	{
+		Play.Menu();
+		PlayerPrefs.SetInt("Multiplier", 2);
+		PlayerPrefs.SetInt("Highscore", 15);
+		PlayerPrefs.SetFloat("SchadenMulti", 0.5f);
+		Play.Find<Variables>().CreatePrefsKey();
+		GameController game = Flight.Start();
+		game.TargetDestroyed(5, "Asteroid");
+		Assert.Equal("10", game.scoreText.text);
+		Assert.Equal(1, game.countAsteroid);
+		game.AddScore(5);
+		Play.Wait(0.1f);
+		Assert.Single(EngineHost.Objects, o => o.name == "highscore(Clone)");
+		game.AddScore(5);
+		Play.Wait(0.1f);
+		Assert.Single(EngineHost.Objects, o => o.name == "highscore(Clone)");
+		game.AddEnergy(7);
+		Assert.Equal("7", game.energyText.text);
+		game.AddSchaden(0.4f);
+		Assert.Equal("20", game.damageText.text);
+		game.AddGimmick("Cylinder");
+		Assert.Equal("10", game.damageText.text);
+		game.AddGimmick("Diamond");
+		Assert.Equal("2030", game.scoreText.text);
+	}
 }
