@@ -147,4 +147,39 @@ public class OnlineTests
 			if (product == "Gold Edition") Assert.True(Play.Find<Variables>().goldEdition);
 		}
 	}
+
+	[Fact]
+	public void ExistingOrderIdIsConfirmedOnAnotherLaunch()
+	{
+		using (GameServer server = Server.Start())
+		{
+			Play.Menu(server.baseUrl);
+			Play.Click("texShop");
+			Play.Click("5 €", 0);
+			string orderId = OrderId();
+			server.MarkPaidForTest(orderId);
+
+			Play.Menu(server.baseUrl);
+			Play.Click("texShop");
+			GuiRecord bar = EngineHost.Drawn.Single(d => d.kind == "ScrollBar");
+			EngineHost.Click(bar.rect.x + 4, bar.rect.y + bar.rect.height - 2);
+			Play.Wait(0.1f);
+			Play.Click("Confirm");
+			TypeInto("", 0, orderId.Substring(0, 4));
+			TypeInto("", 1, orderId.Substring(4));
+			Play.Click("Confirm");
+			Assert.True(Play.Shows("Your purchase has completed successfully."));
+			Assert.Equal(100000, Play.Pref("EnergyStore"));
+
+			Play.Click("texShop");
+			EngineHost.Click(bar.rect.x + 4, bar.rect.y + bar.rect.height - 2);
+			Play.Wait(0.1f);
+			Play.Click("Confirm");
+			TypeInto("", 0, orderId.Substring(0, 4));
+			TypeInto("", 1, orderId.Substring(4));
+			Play.Click("Confirm");
+			Assert.True(Play.Shows("There is no processed payment available for this order ID!"));
+			Assert.Equal(100000, Play.Pref("EnergyStore"));
+		}
+	}
 }
