@@ -87,9 +87,8 @@ public class FlashShip : MonoBehaviour
 				pos_y[i] += Random.Range( -0.01f, 0.01f) - Mathf.Sign(pos_y[i]) * 0.001f;
 			}
 			
-			// Adds a straight base line from pos1.y to pos2.y on top of the offsets; since i only
-			// reaches 11 of 12, the last point is 1/12 short of pos2.y.
-			pos.y = pos_y[i] - pos1.y * (i-anzahl+1) / anzahl + pos2.y * i / anzahl;
+			// Adds a straight base line from pos1.y to pos2.y on top of the offsets.
+			pos.y = pos_y[i] - pos1.y * (i-anzahl+1) / (anzahl-1) + pos2.y * i / (anzahl-1);
 			lineRenderer.SetPosition(i, pos);
 			pos.x += (pos2.x - pos1.x)/(anzahl-1);
 			pos.z += (pos2.z - pos1.z)/(anzahl-1);

@@ -143,7 +143,10 @@ public class HazardTests
 		player.TripleFireStart();
 		Assert.True(player.flash1.activeSelf);
 		Assert.True(player.flash1.audio.isPlaying);
-		Assert.Equal(-0.75f, player.flash1.GetComponent<LineRenderer>().positions[0].x - Ship().transform.position.x, 2);
+		Vector3[] bolt = player.flash1.GetComponent<LineRenderer>().positions;
+		Assert.Equal(-0.75f, bolt[0].x - Ship().transform.position.x, 2);
+		Assert.Equal(0.2f, bolt[0].y, 3);
+		Assert.Equal(0.2f, bolt[11].y, 3);
 		Play.Wait(10.5f);
 		Assert.False(player.flash1.activeSelf);
 		Assert.False(player.tripleFire);
