@@ -95,7 +95,14 @@ public class MenuTests
 		EngineHost.Click(sliders[5].rect.x + sliders[5].rect.width - 1, sliders[5].rect.y + 2);
 		Play.Wait(0.1f);
 		Assert.Equal(8, Play.Pref("FireButton"));
+		EngineHost.Click(sliders[2].rect.x + 1, sliders[2].rect.y + 2);
+		Play.Wait(0.1f);
+		EngineHost.Click(sliders[4].rect.x + sliders[4].rect.width - 1, sliders[4].rect.y + 2);
+		Play.Wait(0.1f);
+		Assert.True(Play.Shows("1920x1080"));
 		Flight.Start();
+		Assert.Equal(0, QualitySettings.GetQualityLevel());
+		Assert.Equal(1920, Screen.width);
 		EngineHost.Hold("Fire8", 0.5f);
 		Play.Wait(0.5f);
 		Assert.NotEmpty(GameObject.FindGameObjectsWithTag("Bolt"));
