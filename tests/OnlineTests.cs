@@ -4,7 +4,7 @@ using Xunit;
 
 public class OnlineTests
 {
-	static void TypeInto(string fieldText, int index, string text)
+	static void TypeInto(int index, string text)
 	{
 		Rect r = EngineHost.Drawn.Where(d => d.kind == "TextField").ElementAt(index).rect;
 		EngineHost.Click(r.x + 2, r.y + 2);
@@ -13,13 +13,34 @@ public class OnlineTests
 		Play.Wait(0.1f);
 	}
 
+	static void Login(string login, string password)
+	{
+		Play.Click("texLogin");
+		TypeInto(0, login);
+		TypeInto(1, password);
+		Play.Click("Login");
+	}
+
+	/// <summary>Shop, scrolled down to "Confirm", the order id typed in two halves, confirmed.</summary>
+	static void ConfirmOrder(string orderId)
+	{
+		Play.Click("texShop");
+		GuiRecord bar = EngineHost.Drawn.Single(d => d.kind == "ScrollBar");
+		EngineHost.Click(bar.rect.x + 4, bar.rect.y + bar.rect.height - 2);
+		Play.Wait(0.1f);
+		Play.Click("Confirm");
+		TypeInto(0, orderId.Substring(0, 4));
+		TypeInto(1, orderId.Substring(4));
+		Play.Click("Confirm");
+	}
+
 	static void CreateAccount(string login, string password, string name)
 	{
 		Play.Click("texLogin");
 		Play.Click("Create", 0);
-		TypeInto("", 0, login);
-		TypeInto("", 1, password);
-		TypeInto("", 2, name);
+		TypeInto(0, login);
+		TypeInto(1, password);
+		TypeInto(2, name);
 		Play.Click("Create", 0);
 	}
 
@@ -46,17 +67,11 @@ public class OnlineTests
 			CreateAccount("pilot", "other", "Copy");
 			Assert.True(Play.Shows("Account rejected, login and password is allready used."));
 
-			Play.Click("texLogin");
-			TypeInto("", 0, "pilot");
-			TypeInto("", 1, "wrong");
-			Play.Click("Login");
+			Login("pilot", "wrong");
 			Assert.True(Play.Shows("Login rejected, please check your login information."));
 
 			Play.Menu(server.baseUrl);
-			Play.Click("texLogin");
-			TypeInto("", 0, "pilot");
-			TypeInto("", 1, "secret");
-			Play.Click("Login");
+			Login("pilot", "secret");
 			Assert.True(Play.Shows("Login succeeded."));
 		}
 	}
@@ -160,24 +175,11 @@ public class OnlineTests
 			server.MarkPaidForTest(orderId);
 
 			Play.Menu(server.baseUrl);
-			Play.Click("texShop");
-			GuiRecord bar = EngineHost.Drawn.Single(d => d.kind == "ScrollBar");
-			EngineHost.Click(bar.rect.x + 4, bar.rect.y + bar.rect.height - 2);
-			Play.Wait(0.1f);
-			Play.Click("Confirm");
-			TypeInto("", 0, orderId.Substring(0, 4));
-			TypeInto("", 1, orderId.Substring(4));
-			Play.Click("Confirm");
+			ConfirmOrder(orderId);
 			Assert.True(Play.Shows("Your purchase has completed successfully."));
 			Assert.Equal(100000, Play.Pref("EnergyStore"));
 
-			Play.Click("texShop");
-			EngineHost.Click(bar.rect.x + 4, bar.rect.y + bar.rect.height - 2);
-			Play.Wait(0.1f);
-			Play.Click("Confirm");
-			TypeInto("", 0, orderId.Substring(0, 4));
-			TypeInto("", 1, orderId.Substring(4));
-			Play.Click("Confirm");
+			ConfirmOrder(orderId);
 			Assert.True(Play.Shows("There is no processed payment available for this order ID!"));
 			Assert.Equal(100000, Play.Pref("EnergyStore"));
 		}
