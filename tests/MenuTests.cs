@@ -194,4 +194,15 @@ public class MenuTests
 		Play.Wait(2);
 		Assert.False(Play.Shows("Red Energy"));
 	}
+
+	[Theory]
+	[InlineData(640, 360, 626)]
+	[InlineData(800, 450, 775)]
+	[InlineData(1920, 1080, 1797)]
+	public void MenuScalesToTheScreen(int width, int height, int windowWidth)
+	{
+		Play.Launch(width: width, height: height);
+		Play.Wait(7);
+		Assert.Equal(windowWidth, EngineHost.Drawn.Single(d => d.kind == "Window").rect.width, 0);
+	}
 }

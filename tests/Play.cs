@@ -8,13 +8,13 @@ using Xunit;
 /// <summary>Drives the game as the host does: the scene the host builds, input, frames, what is on screen.</summary>
 static class Play
 {
-	public static void Launch(string server = "http://127.0.0.1:9", bool inApp = false, int seed = 1, string prefs = null)
+	public static void Launch(string server = "http://127.0.0.1:9", bool inApp = false, int seed = 1, string prefs = null, int width = 1280, int height = 720)
 	{
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Scene.serverBase = server;
 		Scene.shopInApp = inApp;
 		EngineHost.frameTime = 0.02f;
-		EngineHost.Reset(1280, 720, seed, prefs);
+		EngineHost.Reset(width, height, seed, prefs);
 		EngineHost.LoadScene(Scene.Build);
 	}
 

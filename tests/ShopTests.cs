@@ -22,4 +22,25 @@ public class ShopTests
 		Assert.Equal(20000, Play.Pref("EnergyStore"));
 		OpenIAB.AcceptPaymentsForTest(false);
 	}
+
+	[Fact]
+	public void StoredPurchaseIsDeliveredAgainOnlyToAGameThatLacksIt()
+	{
+		Play.Menu(inApp: true);
+		OpenIAB.AcceptPaymentsForTest(true);
+		Play.Click("texShop");
+		Play.Click("8 €");
+		Assert.Equal(1, Play.Pref("ShipStatus"));
+		Assert.Equal(100000, Play.Pref("EnergyStore"));
+
+		Play.Click("texShop");
+		Assert.Equal(100000, Play.Pref("EnergyStore"));
+
+		Play.Menu(inApp: true);
+		Play.Click("texShop");
+		Assert.True(Play.Shows("Your purchase has completed successfully."));
+		Assert.Equal(1, Play.Pref("ShipStatus"));
+		Assert.Equal(100000, Play.Pref("EnergyStore"));
+		OpenIAB.AcceptPaymentsForTest(false);
+	}
 }
