@@ -29,7 +29,10 @@ namespace UnityEngine
 	{
 		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-		/// <summary>Moves rigidbodies by their velocity, then sends OnTriggerEnter to both sides of each new overlap.</summary>
+		/// <summary>
+		/// Moves rigidbodies by their velocity, then sends OnTriggerEnter to both sides of each new
+		/// overlap (pairs where neither side listens are skipped: nothing would see them).
+		/// </summary>
 		internal static void Step(float dt)
 		{
 			var bodies = Engine.objects.Where(o => o.activeInHierarchy).Select(o => o.rigidbody).Where(b => b && !b.isKinematic)
@@ -41,14 +44,15 @@ namespace UnityEngine
 				if (spin != Vector3.zero) b.body.rotation = Quaternion.Euler(spin.x, spin.y, spin.z) * b.body.rotation;
 			}
 			var colliders = Engine.objects.Where(o => o.activeInHierarchy).Select(o => o.collider).Where(c => c && c.enabled)
-				.Select(c => (collider: c, body: c.attachedRigidbody, position: c.transform.position, radius: c.radius * Mathf.Abs(c.transform.localScale.x))).ToList();
+				.Select(c => (collider: c, body: c.attachedRigidbody, position: c.transform.position, radius: c.radius * Mathf.Abs(c.transform.localScale.x),
+					listens: c.gameObject.components.Any(m => Engine.Method(m.GetType(), "OnTriggerEnter") != null))).ToList();
 			var now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < colliders.Count; i++)
 				for (int j = i + 1; j < colliders.Count; j++)
 				{
 					var a = colliders[i];
 					var b = colliders[j];
-					if ((!a.body && !b.body) || a.body == b.body) continue;
+					if ((!a.body && !b.body) || a.body == b.body || !(a.listens || b.listens)) continue;
 					float reach = a.radius + b.radius;
 					Vector3 d = a.position - b.position;
 					if (d.x * d.x + d.y * d.y + d.z * d.z < reach * reach) now.Add((a.collider, b.collider));
