@@ -40,16 +40,13 @@ public static class Scene
 		game.restartTimeout = 10;
 		game.cameraDrift = 30;
 		game.gameCamera = camera;
-		GameObject displayText = Hud("displayText", "Ready for launch");
-		GameObject tutorialObject = new GameObject("Tutorial");
-		tutorialObject.AddComponent<AudioSource>();
-		Tutorial tutorial = Fill(tutorialObject.AddComponent<Tutorial>());
+		game.displayText = Hud("displayText", "Ready for launch");
+		game.tutorialObject = new GameObject("Tutorial");
+		game.tutorialObject.AddComponent<AudioSource>();
+		Tutorial tutorial = Fill(game.tutorialObject.AddComponent<Tutorial>());
 		tutorial.displayTime = 6;
 		for (int i = 1; i <= 12; i++) tutorial.tutorial[i] = Text("Tutorial" + i);
 		tutorial.tutorialTouch = Text("TutorialTouch");
-
-		game.displayText = displayText;
-		game.tutorialObject = tutorialObject;
 		foreach (string text in new[] { "scoreText", "energyText", "distanceText", "damageText", "restartText", "gameOverText", "framerateText", "rotatorText" })
 			typeof(GameController).GetField(text).SetValue(game, Hud(text, string.Empty).GetComponent<GUIText>());
 		game.damageText.gameObject.AddComponent<AudioSource>();
@@ -118,7 +115,7 @@ public static class Scene
 		game.startSound = Prefab("startSound", "Untagged", 0, 0);
 		game.startSound.AddComponent<AudioSource>();
 		game.highscorePrefapp = Prefab("highscore", "Untagged", 0, 0);
-		game.mainMenu = Menu(variables);
+		game.mainMenu = Menu();
 		Fill(game);
 	}
 
@@ -301,7 +298,7 @@ public static class Scene
 		return weapon;
 	}
 
-	static GameObject Menu(Variables variables)
+	static GameObject Menu()
 	{
 		GameObject go = Prefab("mainMenu", "Untagged", 0, 0);
 		MainMenu menu = Fill(go.AddComponent<MainMenu>());
