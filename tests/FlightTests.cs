@@ -40,6 +40,7 @@ public class FlightTests
 		Assert.True(game.waveNumber >= 3);
 		Assert.True(game.gameModeFinished[1] >= 1);
 		Assert.True(game.gameMode > 0);
+		Assert.True(game.gameSpeed > 1.07f);
 	}
 
 	[Fact]
