@@ -26,7 +26,7 @@ public static class Program
 			if (w.Length == 0 || w[0].StartsWith("#")) continue;
 			switch (w[0])
 			{
-				case "wait": for (int n = Frames(float.Parse(w[1])); n > 0 && !EngineHost.quitRequested; n--) EngineHost.Frame(); break;
+				case "wait": EngineHost.Run(float.Parse(w[1])); break;
 				case "hold": EngineHost.Hold(w[1], w.Length > 2 ? float.Parse(w[2]) : 0); break;
 				case "axis": EngineHost.SetAxis(w[1], float.Parse(w[2])); break;
 				case "click": EngineHost.Click(float.Parse(w[1]), float.Parse(w[2])); break;
@@ -43,8 +43,6 @@ public static class Program
 		if (EngineHost.quitRequested) Console.WriteLine("[application quit]");
 		return 0;
 	}
-
-	static int Frames(float seconds) { return (int)Math.Round(seconds / EngineHost.frameTime); }
 
 	static string Setting(string[] args, string name, string fallback)
 	{

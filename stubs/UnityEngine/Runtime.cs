@@ -206,9 +206,10 @@ namespace UnityEngine
 			if (levelToLoad) { levelToLoad = false; LoadScene(sceneBuilder); }
 		}
 
+		/// <summary>Runs frames for that long, or until the game asks to quit.</summary>
 		public static void Run(float seconds)
 		{
-			for (int i = 0, n = (int)Math.Round(seconds / frameTime); i < n; i++) Frame();
+			for (int i = 0, n = (int)Math.Round(seconds / frameTime); i < n && !quitRequested; i++) Frame();
 		}
 
 		public static void Hold(string name, float seconds)
