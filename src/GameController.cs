@@ -1336,7 +1336,7 @@ public class GameController : MonoBehaviour {
 		}
 		foreach(Touch touch in Input.touches) {
 			if (touch.phase == TouchPhase.Began) {
-				Vector2 touchPos = GUIUtility.ScreenToGUIPoint(touch.position);
+				Vector2 touchPos = GUIUtility.ScreenToGUIPoint(new Vector2(touch.position.x, Screen.height - touch.position.y));
 				if (touchPos.x >= restartFrame.x && touchPos.x <= restartFrame.x + restartFrame.width && touchPos.y >= restartFrame.y && touchPos.y <= restartFrame.y + restartFrame.height){
 					GameOverRestart ();
 				}

@@ -111,7 +111,7 @@ public class FlightTests
 	public void FreighterEndsTheFlightAndTheRestartIsPaidWithDoublingCost()
 	{
 		GameController game = Fly();
-		game.AddEnergy(150);
+		game.AddEnergy(350);
 		Spawn("freighterLeft", 0, 6);
 		Play.Wait(3);
 		Assert.Equal(2, game.gameOver);
@@ -121,6 +121,16 @@ public class FlightTests
 		Assert.Equal(0, game.gameOver);
 		Assert.True(Ship().activeSelf);
 		Assert.Equal(-100, Play.Pref("EnergyStore"));
+
+		// The second restart is a touch on the counter box the GUI drew.
+		Spawn("freighterLeft", 0, 6);
+		Play.Wait(3);
+		Assert.Equal("Restart for 200", game.restartText.text);
+		Rect box = EngineHost.Drawn.Single(r => r.kind == "Box").rect;
+		EngineHost.Touch(1, TouchPhase.Began, box.x + box.width / 2, box.y + box.height / 2);
+		Play.Wait(3);
+		Assert.Equal(0, game.gameOver);
+		Assert.Equal(-300, Play.Pref("EnergyStore"));
 
 		Spawn("freighterLeft", 0, 6);
 		Play.Wait(3);
