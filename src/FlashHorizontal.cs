@@ -97,6 +97,8 @@ public class FlashHorizontal : MonoBehaviour
 		}
 		else {
 			Debug.Log ("Hyper Flash");
+			// With neither point set, the flash itself must come within range of the player.
+			distance = Vector3.Distance( transform.position, player.transform.position );
 			if( point1 ) {
 				// When both points are set, only the point2 distance counts, since it overwrites
 				// the point1 result.
@@ -124,9 +126,6 @@ public class FlashHorizontal : MonoBehaviour
 				// display.
 				collider.enabled = false;
 				Destroy(gameObject, 0.5f);
-			}
-			else {
-				Destroy(gameObject);
 			}
 		}
 	}

@@ -1196,10 +1196,10 @@ public class GameController : MonoBehaviour {
 				gimmickCounter = waveNumber;
 				Vector3 spawnPosition = new Vector3 (UnityEngine.Random.Range(-spawnValues.x, spawnValues.x), spawnValues.y, spawnValues.z);
 				Quaternion spawnRotation = Quaternion.identity;
-				// Wave after which diamonds may appear, indexed by gameLevel. gameLevel must stay
-				// within 0..11.
+				// Wave after which diamonds may appear, indexed by gameLevel; levels past 11 use the
+				// last value.
 				int[] gimmickWaveValue = new int[] { 0, 10, 20, 30, 50, 70, 100, 130, 160, 200, 250, 250 };
-				if (waveNumber > gimmickWaveValue[gameLevel] && UnityEngine.Random.Range (0, 4) < 1){
+				if (waveNumber > gimmickWaveValue[Mathf.Clamp (gameLevel, 0, 11)] && UnityEngine.Random.Range (0, 4) < 1){
 					Instantiate(diamond, spawnPosition, spawnRotation);
 				} else if (UnityEngine.Random.Range (0, 3) < 1){
 					Instantiate(bubble, spawnPosition, spawnRotation);

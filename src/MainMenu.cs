@@ -776,13 +776,11 @@ public class MainMenu : MonoBehaviour
 		else if (animationStatus [0] == 1) {
 			if (animationStatus [1] == 1 && Time.time > animationTimer [1]) {
 				animationStatus [1] = 2;
-				if (animationValue [1] < 10) {
-					animationValue [1]++;
-					if (animationValue [2] >= 10) {
-						animationValue [2] -= 10;
-					}
-					audioLevelFinished.Play ();
+				animationValue [1]++;
+				if (animationValue [2] >= 10) {
+					animationValue [2] -= 10;
 				}
+				audioLevelFinished.Play ();
 			}
 
 			if (animationStatus [3] == 1 && Time.time > animationTimer [3]) {
@@ -1769,7 +1767,7 @@ public class MainMenu : MonoBehaviour
 		
 		foreach (Touch touch in Input.touches) { // stop ad timeout
 			if (touch.phase == TouchPhase.Began) {
-				Vector2 mouse = GUIUtility.ScreenToGUIPoint(touch.position);
+				Vector2 mouse = GUIUtility.ScreenToGUIPoint(new Vector2(touch.position.x, Screen.height - touch.position.y));
 				if (mouse.x >= frame.x && mouse.x <= frame.x + frame.width && mouse.y >= frame.y && mouse.y <= frame.y + frame.height) {
 					countdownTimeout = 0.0f;
 				}

@@ -14,7 +14,8 @@ public class PlayerEngineSound : MonoBehaviour
 
 	public void SoundStart()
 	{
-		// Starting again resets volume, which also ends a fade in progress.
+		// Starting again ends a fade in progress and resets volume.
+		CancelInvoke ("SoundFade");
 		audio.Stop ();
 		audio.volume = audioVolume;
 		audio.Play ();

@@ -127,6 +127,7 @@ public class Tooltip : MonoBehaviour
 		guiSwitchInit = true;
 		guiSwitchMode = 1;
 		
+		CancelInvoke ("MenuClose");
 		Invoke ("MenuClose", displayTime);
 	}
 	

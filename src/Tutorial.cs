@@ -101,6 +101,7 @@ public class Tutorial : MonoBehaviour
     	InitSize();
     	guiSwitchInit = true;
 		guiSwitchMode = 1;
+		CancelInvoke("MenuClose");
 		Invoke("MenuClose", displayTime);
     }
     

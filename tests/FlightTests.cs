@@ -44,6 +44,19 @@ public class FlightTests
 	}
 
 	[Fact]
+	public void PickupsKeepComingPastLevelEleven()
+	{
+		Play.Menu();
+		PlayerPrefs.SetInt("GameLevel", 12);
+		PlayerPrefs.SetInt("GimmickSub", 5);
+		Play.Find<Variables>().CreatePrefsKey();
+		Flight.Start();
+		Play.Wait(120);
+		Assert.Empty(EngineHost.errors);
+		Assert.True(Count("Cylinder") + Count("Bubble") + Count("Diamond") > 0);
+	}
+
+	[Fact]
 	public void ShipSteersInsideTheBoundaryAndFiresWithItsCooldown()
 	{
 		Fly();
@@ -55,7 +68,13 @@ public class FlightTests
 		EngineHost.Hold("Fire2", 1);
 		Play.Wait(1);
 		Assert.InRange(Count("Bolt"), 4, 5);
-		Assert.True(Ship().GetComponent<PlayerController>().engineSound.audio.isPlaying);
+		AudioSource engine = Ship().GetComponent<PlayerController>().engineSound.audio;
+		Assert.True(engine.isPlaying);
+
+		// Steering again while the engine sound fades out starts it anew for good.
+		EngineHost.SetAxis("Horizontal", -1);
+		Play.Wait(4);
+		Assert.True(engine.isPlaying);
 	}
 
 	[Fact]
@@ -87,6 +106,16 @@ public class FlightTests
 		EngineHost.Hold("Fire2", 0.1f);
 		Play.Wait(0.1f);
 		Assert.Equal(3, Count("Bolt"));
+
+		// With neither point set, a flash far ahead waits until it comes within range of the ship.
+		Play.Wait(10);
+		PlayerController player = Ship().GetComponent<PlayerController>();
+		Assert.False(player.tripleFire);
+		GameObject lone = Spawn("hyperFlash", Ship().transform.position.x, Ship().transform.position.z + 10);
+		Play.Wait(0.5f);
+		Assert.True(lone);
+		Play.Wait(2);
+		Assert.True(player.tripleFire);
 	}
 
 	[Fact]
