@@ -88,7 +88,7 @@ public class FlashHorizontal : MonoBehaviour
 	}
 	
 	void HyperFlash() {
-		float distance = hyperFlashMaxDistance;
+		float distance;
 		var player = GameObject.FindWithTag("Player");
 		if (player != null) playerController = player.GetComponent<PlayerController>();
 		if (playerController == null) {
