@@ -1395,18 +1395,18 @@ public class GameController : MonoBehaviour {
 				schadenRotator = Mathf.MoveTowards(schadenRotator, schaden, Time.deltaTime / 20);
 			}
 			// Maximum swing is 180 degrees times schadenRotator, e.g. 0.5 gives 90 degrees.
-			float rayCaster = 180 * schadenRotator;
-			float rayVerificator;
+			float swingMax = 180 * schadenRotator;
+			float swingFactor;
 			if (schadenRotator > 0){
-				rayVerificator = rayCaster - Mathf.Abs(cameraRotation);
+				swingFactor = swingMax - Mathf.Abs(cameraRotation);
 				// Scales speed by how far the tilt is from that maximum, with a floor set by
 				// schadenRotator. Example: rotator 0.5, max 90, tilt 45 gives 1 - 0.5 * 0.5 =
 				// 0.75. At or past the maximum the factor falls toward schadenRotator, and it is
 				// clamped to zero below that.
-				rayVerificator = 1 - (1 - rayVerificator / rayCaster) * (1 - schadenRotator);
-				if (rayVerificator < 0) { rayVerificator = 0; }
-			} else { rayVerificator = 0; }
-			float drift = schadenRotator * cameraDrift * cameraDirection * rayVerificator;
+				swingFactor = 1 - (1 - swingFactor / swingMax) * (1 - schadenRotator);
+				if (swingFactor < 0) { swingFactor = 0; }
+			} else { swingFactor = 0; }
+			float drift = schadenRotator * cameraDrift * cameraDirection * swingFactor;
 			// Near the turning point the drift is small, so the direction flips back toward zero
 			// tilt. This makes the camera swing back and forth instead of spinning.
 			if (Mathf.Abs (drift) < 0.5){
@@ -1421,13 +1421,13 @@ public class GameController : MonoBehaviour {
 			if (cameraRotation > 180){ cameraRotation -= 360; }
 			if (cameraRotation < -180){ cameraRotation += 360; }
 			
-			float framerate100 = Mathf.Round(1 / Time.smoothDeltaTime);
+			float framerate = Mathf.Round(1 / Time.smoothDeltaTime);
 			// Decaying sum: each frame keeps 99% and adds the current fps, so it settles near 100
 			// times the average fps. The starting 10000 acts like 100 fps, which stops an early
 			// low reading from triggering.
 			cameraFramerate100 -= cameraFramerate100 / 100;
 			// fps readings of 1000 or more are ignored as spikes.
-			if (framerate100 < 1000){ cameraFramerate100 += framerate100; }
+			if (framerate < 1000){ cameraFramerate100 += framerate; }
 			// When the smoothed rate falls below 2000 (about 20 fps), detail drops one level once
 			// and is stored. detailsLevelAuto is then cleared, so it drops at most one level per
 			// session.
