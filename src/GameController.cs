@@ -146,18 +146,18 @@ public class GameController : MonoBehaviour {
 	private float timeStart;
 
 	void Start (){
-		GameObject gameObject = GameObject.FindWithTag ("Variables");
-		if (gameObject != null){
-			variables = gameObject.GetComponent <Variables>();
+		GameObject variablesObject = GameObject.FindWithTag ("Variables");
+		if (variablesObject != null){
+			variables = variablesObject.GetComponent <Variables>();
 		}
 		if (variables == null){
-			gameObject = Instantiate (variablesPrefab) as GameObject;
-			variables = gameObject.GetComponent <Variables>();
+			variablesObject = Instantiate (variablesPrefab) as GameObject;
+			variables = variablesObject.GetComponent <Variables>();
 		}
 
-		// gameObject may be the found Variables object or the new instance. The AdMob component is
-		// expected on it.
-		admob = gameObject.GetComponent<AdMobPlugin>(); if (admob.initiated) admob.BannerVisible (false);
+		// variablesObject may be the found Variables object or the new instance. The AdMob
+		// component is expected on it.
+		admob = variablesObject.GetComponent<AdMobPlugin>(); if (admob.initiated) admob.BannerVisible (false);
 
 		timeStart = Time.time;
 		cameraRotation = 0;
