@@ -277,12 +277,12 @@ public class GameController : MonoBehaviour {
 		energySymbol.pixelInset = new Rect(0 , -57 * factor, 32 * factor, 32 * factor);
 		damageSymbol.pixelInset = new Rect(-25 * factor, -27 * factor, 16 * factor, 16 * factor);
 		boxWindow.fontSize = (int)(28 * factor);
-		float a = 50 * factor;
-		float b = 50 * factor;
+		float width = 50 * factor;
+		float height = 50 * factor;
 		// Restart box of 50 by 50 scaled units, centered, and shifted 70 units down.
-		float x = (Screen.width - a) / 2;
-		float y = (Screen.height - b) / 2;
-		restartFrame = new Rect (x, y + (70 * factor), a, b);
+		float x = (Screen.width - width) / 2;
+		float y = (Screen.height - height) / 2;
+		restartFrame = new Rect (x, y + (70 * factor), width, height);
 	}
 
 	void OnGUI (){
