@@ -26,10 +26,8 @@ public class FreighterController : MonoBehaviour
 			Debug.Log ("Cannot find 'GameController' script");
 		}
 		
-		float gameSpeed = gameController.gameSpeed;
 		// Speed is scaled by the global game speed once at spawn and does not change afterward.
-		Vector3 emotion = new Vector3 (0, 0, speed * gameSpeed);
-		rigidbody.velocity = emotion;
+		rigidbody.velocity = new Vector3 (0, 0, speed * gameController.gameSpeed);
 	}
 	
 	void Update()
