@@ -52,24 +52,24 @@ public class UfoController : MonoBehaviour
 		if (detonation == false)
 		{
 			// Move Direction
-			float absPosition = range - Mathf.Abs(rigidbody.position.x);
-			if (absPosition < 0.05)
+			float edgeDistance = range - Mathf.Abs(rigidbody.position.x);
+			if (edgeDistance < 0.05)
 			{
 				if (Mathf.Sign(rigidbody.position.x) == direction)
 				{
 					direction = -direction;
 				}
 			}
-			float posX = Mathf.Clamp(absPosition, 0, 1) * direction * speedX;
+			float velocityX = Mathf.Clamp(edgeDistance, 0, 1) * direction * speedX;
 		
 			// Slow Forward
 			float posZ = rigidbody.position.z - stopPosition;
 			float speed = Mathf.Clamp(posZ, 0, 20) * speedZ / 20;
 
 			// Apply
-			rigidbody.velocity = new Vector3(posX, 0, speed);
-			bodyTop.rigidbody.velocity = new Vector3(posX, 0, speed);
-			bodyDown.rigidbody.velocity = new Vector3(posX, 0, speed);
+			rigidbody.velocity = new Vector3(velocityX, 0, speed);
+			bodyTop.rigidbody.velocity = new Vector3(velocityX, 0, speed);
+			bodyDown.rigidbody.velocity = new Vector3(velocityX, 0, speed);
 		}
 	}
 	
@@ -82,10 +82,10 @@ public class UfoController : MonoBehaviour
     		if (detonation == false)
     		{
     			detonation = true;
-    			float angle = other.gameObject.rigidbody.position.x - rigidbody.position.x;
+    			float hitOffset = other.gameObject.rigidbody.position.x - rigidbody.position.x;
     			Instantiate(explosion, transform.position, transform.rotation);
-				bodyTop.rigidbody.velocity = new Vector3(speedExplosion * (-angle), speedExplosion, -speedExplosion/2);
-				bodyDown.rigidbody.velocity = new Vector3(speedExplosion * (-angle), -speedExplosion, -speedExplosion/2);
+				bodyTop.rigidbody.velocity = new Vector3(speedExplosion * (-hitOffset), speedExplosion, -speedExplosion/2);
+				bodyDown.rigidbody.velocity = new Vector3(speedExplosion * (-hitOffset), -speedExplosion, -speedExplosion/2);
 				bodyTop.rigidbody.angularVelocity = Random.insideUnitSphere * speedExplosion;
 				bodyDown.rigidbody.angularVelocity = Random.insideUnitSphere * speedExplosion;
 				Destroy(gameObject, 1);
