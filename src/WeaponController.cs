@@ -29,11 +29,11 @@ public class WeaponController : MonoBehaviour
 	{
 		if (rigidbody.position.z > -5 && gameController.gameOver == 0)
 		{
-			GameObject[] targetsTrue = GameObject.FindGameObjectsWithTag("Enemy");
+			GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
 			bool fireStop = false;
 		
 			// No Mines or UFOs close by in front?
-			foreach (GameObject go in targetsTrue)
+			foreach (GameObject go in enemies)
   			{
   				if (go.transform.position.z < transform.position.z)
   				{
