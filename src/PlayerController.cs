@@ -419,9 +419,9 @@ public class PlayerController : MonoBehaviour
 			touchX = (touchPosition[index].x - touchStart[index].x) / Screen.width * touchSensitive * 3;
 			touchY = (touchPosition[index].y - touchStart[index].y) / Screen.height * touchSensitive * 3;
 			
-			float A = gameController.cameraRotation / 180 * 3.1415925f;
-			float sin = Mathf.Sin(A);
-			float cos = Mathf.Cos(A);
+			float angle = gameController.cameraRotation / 180 * 3.1415925f;
+			float sin = Mathf.Sin(angle);
+			float cos = Mathf.Cos(angle);
 			
 			float screenX = touchX * cos - touchY * sin;
 			float screenY = touchX * sin + touchY * cos;
@@ -456,9 +456,9 @@ public class PlayerController : MonoBehaviour
 		float mouseX = (Input.mousePosition.x - Screen.width / 2) / 400;
 		float mouseY = (Input.mousePosition.y - Screen.height / 2) / 400;
 		
-		float A = gameController.cameraRotation / 180 * 3.1415925f;
-		float sin = Mathf.Sin(A);
-		float cos = Mathf.Cos(A);
+		float angle = gameController.cameraRotation / 180 * 3.1415925f;
+		float sin = Mathf.Sin(angle);
+		float cos = Mathf.Cos(angle);
 		
 		float screenX = mouseX * cos - mouseY * sin;
 		float screenY = mouseX * sin + mouseY * cos;
