@@ -1061,24 +1061,24 @@ public class MainMenu : MonoBehaviour
 		GuiText (26, 8.5f, 3, levelString, textArialBold);
 		GuiText (0, 11, 12, "Graphic Resolution:", textJupiter);
 		Resolution[] resolutionArray = Screen.resolutions;
-		int xx = 0;
+		int resolutionIndex = 0;
 		for (int i=0; i<resolutionArray.Length; i++) {
 			if (changeResolutionWidth == resolutionArray[i].width && changeResolutionHeight == resolutionArray[i].height) {
-				xx = i;
+				resolutionIndex = i;
 			}
 		}
-		level = Mathf.Round(GuiSlider (14, 11, 10, xx, 0, Mathf.Clamp(resolutionArray.Length-1,0,resolutionArray.Length-1)));
-		if (level != xx) {
-			xx = (int)level;
+		level = Mathf.Round(GuiSlider (14, 11, 10, resolutionIndex, 0, Mathf.Clamp(resolutionArray.Length-1,0,resolutionArray.Length-1)));
+		if (level != resolutionIndex) {
+			resolutionIndex = (int)level;
 			changeResolution = true;
-			changeResolutionWidth = resolutionArray [xx].width;
-			changeResolutionHeight = resolutionArray [xx].height;
+			changeResolutionWidth = resolutionArray [resolutionIndex].width;
+			changeResolutionHeight = resolutionArray [resolutionIndex].height;
 			if (detailsLevel == 3) {
 				PlayerPrefs.SetInt ("DetailsLevelAuto", 2);
 			}
 		}
 		if (resolutionArray.Length > 0) {
-			levelString = resolutionArray [xx].width.ToString () + "x" + resolutionArray [xx].height.ToString ();
+			levelString = resolutionArray [resolutionIndex].width.ToString () + "x" + resolutionArray [resolutionIndex].height.ToString ();
 		} 
 		else {
 			levelString = Screen.width.ToString () + "x" + Screen.height.ToString ();
