@@ -638,7 +638,7 @@ public class MainMenu : MonoBehaviour
 		if (score == highscore) {
 			GUI.color = Color.green;
 		}
-		GuiText (34, 6, 8, gameOverText.ToString (), textTransistor);
+		GuiText (34, 6, 8, gameOverText, textTransistor);
 		if (score == highscore) {
 			GUI.color = Color.white;
 		}
@@ -653,7 +653,6 @@ public class MainMenu : MonoBehaviour
 		GuiImage (34 + gameOverText.Length / 2f, 11, texEnergy, 32, 32);
 		
 		GuiText (22, 12.5f, 10, "Stored Energy:", textJupiter);
-		anzahl = PlayerPrefs.GetInt ("EnergyStore", 0);
 		gameOverText = energyStore.ToString ();
 		GuiText (34, 12.5f, 8, gameOverText, textTransistor);
 		GuiImage (34 + gameOverText.Length / 2f, 12.5f, texEnergy, 32, 32);
