@@ -99,8 +99,7 @@ public class Variables : MonoBehaviour
 	IEnumerator OnlineVersionCheck()
 	{
     	WWWForm form = new WWWForm();
-    	float version = gameController.gameVersion;
-    	form.AddField("Version", version.ToString());
+    	form.AddField("Version", gameController.gameVersion.ToString());
     	form.AddField("Platform", GamePlatform());
     	
     	WWW download = new WWW(urlVersionController, form);
@@ -238,11 +237,7 @@ public class Variables : MonoBehaviour
 	
 	public string GamePlatform()
 	{
-		string thePlatform = string.Empty;
-	
-		thePlatform = "Android";
-		
-		return thePlatform;
+		return "Android";
 	}  
     
     private bool XmlParser(string text, string gruppe, string element, out string inhalt)
