@@ -231,7 +231,7 @@ public class Variables : MonoBehaviour
 		byte[] cryptoHashBytes = md5Crypto.ComputeHash(convBytes);
 		
 		StringBuilder result = new StringBuilder();
-		foreach (byte resultBtye in cryptoHashBytes) { result.Append(resultBtye.ToString("x2").ToLower()); }
+		foreach (byte resultByte in cryptoHashBytes) { result.Append(resultByte.ToString("x2").ToLower()); }
 		return result.ToString();
 	}
 	
