@@ -1036,8 +1036,8 @@ public class GameController : MonoBehaviour {
 			newColor = new Vector4 (1, 0.25f, 0.25f, 1);
 			schadenLevel = 2;
 		}
-		damageText.color = (Color) newColor;
-		damageSymbol.color = (Color) newColor;
+		damageText.color = newColor;
+		damageSymbol.color = newColor;
 	}
 
 	void UpdateEnergy(){
