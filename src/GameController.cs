@@ -1017,13 +1017,13 @@ public class GameController : MonoBehaviour {
 
 	void UpdateSchaden(){
 		Vector4 newColor;
-		float gvalue = Mathf.Round(schaden * 100);
-		damageText.text = gvalue.ToString();
+		float damagePercent = Mathf.Round(schaden * 100);
+		damageText.text = damagePercent.ToString();
 		// Color bands are by percent. The warning sound plays only on entering a higher band,
 		// since schadenLevel never goes down.
-		if (gvalue < 30){
+		if (damagePercent < 30){
 			newColor = new Vector4 (0.25f, 1, 0.25f, 1);
-		} else if (gvalue < 60) {
+		} else if (damagePercent < 60) {
 			if (schadenLevel < 1){
 				damageText.audio.Play();
 			}
