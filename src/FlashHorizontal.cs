@@ -91,7 +91,7 @@ public class FlashHorizontal : MonoBehaviour
 		float distance;
 		var player = GameObject.FindWithTag("Player");
 		if (player != null) playerController = player.GetComponent<PlayerController>();
-		if (playerController == null) {
+		if (player == null || playerController == null) {
 			Debug.Log ("Cannot find 'PlayerController' script");
 			Destroy(gameObject);
 		}

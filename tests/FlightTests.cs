@@ -116,6 +116,13 @@ public class FlightTests
 		Assert.True(lone);
 		Play.Wait(2);
 		Assert.True(player.tripleFire);
+
+		// A flash still waiting out of range when the ship is lost is gone soon after.
+		GameObject waiting = Spawn("hyperFlash", Ship().transform.position.x, Ship().transform.position.z + 30);
+		Spawn("freighterLeft", Ship().transform.position.x, Ship().transform.position.z + 6);
+		Play.Wait(3);
+		Assert.Null(Ship());
+		Assert.False(waiting);
 	}
 
 	[Fact]
